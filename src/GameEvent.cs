@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty type with no members.
+/// </summary>
+public class GameEvent
+{
+
+}

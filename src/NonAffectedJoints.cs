@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Serializable, so instances are saved and edited as inspector fields.
+/// </summary>
+[System.Serializable]
+public class NonAffectedJoints : object{
+	public Transform joint;
+	public float effect;
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Assets.Scripts.UI;
+
+/// <summary>
+/// Has no behaviour yet; both Unity callbacks are empty.
+/// </summary>
+public class RaceStarter : MonoBehaviour {
+
+    // Use this for initialization
+    void Start() {
+        
+    }
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
