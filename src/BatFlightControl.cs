@@ -1,7 +1,6 @@
 using Assets.Scripts.UI;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityStandardAssets.ImageEffects;
 using Assets.Scripts.Global;
 

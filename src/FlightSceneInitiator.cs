@@ -1,5 +1,4 @@
 using UnityEngine;
-using TouchScript.Clusters.Filters;
 using Data;
 
 public class FlightSceneInitiator : MonoBehaviour {

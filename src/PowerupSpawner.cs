@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TouchScript.Gestures.TransformGestures;
 
 /// <summary>
 /// Keeps one powerup at each spawn spot, and a per-spot delay decides when a hidden powerup is

@@ -1,0 +1,7 @@
+/// <summary>
+/// Pending during the start countdown, Ongoing once the bats fly.
+/// </summary>
+public enum RaceState {
+    Pending,
+    Ongoing,
+}
