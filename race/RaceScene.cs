@@ -115,7 +115,7 @@ namespace Race
         {
             var arena = Root("Arena");
             var finish = Obj("FinishLine", arena, 0, 0, FinishZ);
-            Box(finish, new Vector3(40, 40, 2), true);
+            Box(finish, new Vector3(200, 200, 2), true);
             Add<FinishLine>(finish);
 
             var spawner = Obj("PowerupSpawner", arena);
@@ -227,13 +227,15 @@ namespace Race
             return go;
         }
 
-        /// <summary>Wide enough to block the row of lanes it is dropped in.</summary>
+        /// <summary>The rock and the projectile reach across the row of lanes they are used in.</summary>
+        static readonly Vector3 RowWide = new Vector3(4 * LaneX, 2, 2);
+
         static GameObject Rock()
         {
             var go = Obj("SummonedRock");
             go.tag = GameGlobal.Tag.Obstacle;
             Add<Rigidbody>(go).useGravity = false;
-            Box(go, new Vector3(14, 2, 2), false);
+            Box(go, RowWide, false);
             Add<RigidBodyForce>(go);
             Add<ParticleAutoKill>(go);
             return go;
@@ -242,7 +244,7 @@ namespace Race
         static GameObject Projectile()
         {
             var go = Obj("ConcentratedSonarProjectile");
-            Box(go, Vector3.one, true);
+            Box(go, RowWide, true);
             Add<ConcentratedSonar>(go);
             return go;
         }
