@@ -123,3 +123,81 @@ public class FlightTest
         Assert.InRange(bat.transform.rotation.eulerAngles.x, 359, 360);
     }
 }
+
+public class SonarTest
+{
+    [Fact]
+    public void SonarScansLightsThePlayersCaveForThreeSecondsAndCoolsDown()
+    {
+        var scene = RaceScene.Build(1);
+        scene.Spawner.enabled = false;
+        Play.Seconds(6);
+        var bat = scene.Manager.RacingBats[0];
+        var scanner = bat.Batcam.GetComponent<ScannerEffect>();
+        Input.Set("Sonar0", 1);
+        Assert.Matches("plays Bat [1-4]", Play.Printed(() => EngineLoop.Step()));
+        Input.Set("Sonar0", 0);
+
+        var light = Assert.Single(GlobalLightRegister.Instance.LightBat1);
+        Assert.Equal("Lightsource 1", light.name);
+        Assert.Equal(bat.transform.position.z, light.transform.position.z, 0);
+        Assert.Equal(light.transform.position.z, scanner.ScannerOrigin.position.z);
+        Assert.InRange(RaceScene.SonarSlider(bat), 0, 0.05f);
+        Play.Seconds(1);
+        Assert.Equal(90, light.range, 0);
+        Assert.InRange(scanner.ScanDistance, 98, 104);
+        Assert.Equal(scanner.ScanDistance, scanner.EffectMaterial.GetFloat("_ScanDistance"));
+        Assert.Equal(scanner.ScannerOrigin.position.z, scanner.EffectMaterial.GetVector("_WorldSpaceScannerPos").z);
+        Assert.InRange(RaceScene.SonarSlider(bat), 0.3f, 0.4f);
+
+        Input.Set("Sonar0", 1);
+        Assert.Equal("", Play.Printed(() => EngineLoop.Step()));
+        Input.Set("Sonar0", 0);
+        Assert.Single(GlobalLightRegister.Instance.LightBat1);
+
+        Play.Seconds(2);
+        Assert.Empty(GlobalLightRegister.Instance.LightBat1);
+        Assert.False(light.gameObject.activeSelf);
+        Assert.Same(scene.Pool.transform, light.transform.parent);
+        Assert.Equal(0, light.range);
+        Assert.Equal(1, RaceScene.SonarSlider(bat));
+    }
+
+    [Fact]
+    public void EachCameraSeesOnlyItsOwnPlayersSonarLights()
+    {
+        var scene = RaceScene.Build(2);
+        Play.Seconds(6);
+        Input.Set("Sonar0", 1);
+        Input.Set("Sonar1", 1);
+        EngineLoop.Step();
+
+        var bats = scene.Manager.RacingBats;
+        Assert.Equal("P1", bats[0].Batcam.GetComponent<ScreenProbe>().SeenLights);
+        Assert.Equal("P2", bats[1].Batcam.GetComponent<ScreenProbe>().SeenLights);
+        var register = GlobalLightRegister.Instance;
+        Assert.All(register.LightBat1.Concat(register.LightBat2), l => Assert.True(l.enabled));
+    }
+
+    [Fact]
+    public void PlacesCountFinishedBatsFirstThenTheOthersByDistance()
+    {
+        var scene = RaceScene.Build(3);
+        scene.Spawner.enabled = false;
+        Play.Seconds(6);
+        var bats = scene.Manager.RacingBats;
+        Input.Set("Brake1", 1);
+        Input.Set("Brake2", 1);
+        Play.Seconds(1);
+        Input.Set("Brake1", 0);
+        Play.Seconds(1);
+        Input.Set("Brake2", 0);
+        Play.Seconds(1);
+        Assert.Equal(new[] { "1 / 3", "2 / 3", "3 / 3" }, bats.Select(b => RaceScene.UiText(b, "Placement")));
+
+        while (scene.Manager.FinishedBats.Count == 0) EngineLoop.Step();
+        Play.Seconds(1.1f);
+        Assert.Equal(new[] { "2 / 3", "3 / 3" }, bats.Skip(1).Select(b => RaceScene.UiText(b, "Placement")));
+        Assert.Equal(new[] { 1, 2, 3 }, PersistentDictionary.Instance.LifePlayerData.Select(p => p.CurrentPlace));
+    }
+}
