@@ -227,15 +227,13 @@ namespace Race
             return go;
         }
 
-        /// <summary>The rock and the projectile reach across the row of lanes they are used in.</summary>
-        static readonly Vector3 RowWide = new Vector3(4 * LaneX, 2, 2);
-
+        /// <summary>Giant: it blocks the row of lanes it is dropped in.</summary>
         static GameObject Rock()
         {
             var go = Obj("SummonedRock");
             go.tag = GameGlobal.Tag.Obstacle;
             Add<Rigidbody>(go).useGravity = false;
-            Box(go, RowWide, false);
+            Box(go, new Vector3(4 * LaneX, 2, 2), false);
             Add<RigidBodyForce>(go);
             Add<ParticleAutoKill>(go);
             return go;
@@ -244,7 +242,7 @@ namespace Race
         static GameObject Projectile()
         {
             var go = Obj("ConcentratedSonarProjectile");
-            Box(go, RowWide, true);
+            Box(go, Vector3.one, true);
             Add<ConcentratedSonar>(go);
             return go;
         }
