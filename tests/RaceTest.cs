@@ -15,6 +15,7 @@ public class RaceTest
 
         var finished = scene.Manager.FinishedBats;
         Assert.Equal(2, finished.Count);
+        Assert.All(finished, b => Assert.Equal(Color.black, b.ScreenFader.GetComponent<UnityEngine.UI.Image>().color));
         Assert.Contains("[Music] plays Win (loop)", printed);
         Assert.True(scene.Podium.gameObject.activeSelf);
         Assert.Same(finished[0], scene.Podium.Winner);
