@@ -56,11 +56,13 @@ namespace Race
         /// <summary>One bat's line: where it is, its state and what its part of the screen shows.</summary>
         static string Screen(int second, BatFlightControl bat)
         {
+            var rect = bat.Batcam.GetComponent<Camera>().rect;
             return string.Format(CultureInfo.InvariantCulture,
-                "{0,3}s {1} {2} {3} place \"{4}\" message \"{5}\" wasted \"{6}\" skill \"{7}\" sonar {8:0.00} weapon {9} sees sonar of [{10}]",
+                "{0,3}s {1} {2} {3} place \"{4}\" message \"{5}\" wasted \"{6}\" skill \"{7}\" sonar {8:0.00} weapon {9} sees sonar of [{10}] screen {11},{12} {13}x{14}",
                 second, bat.name, bat.transform.position, bat.BatState, RaceScene.UiText(bat, "Placement"),
                 RaceScene.UiText(bat, "Message"), RaceScene.UiText(bat, "Wasted"), RaceScene.UiText(bat, "SkillCount"),
-                RaceScene.SonarSlider(bat), bat.Weapon.WeaponAtReady, bat.Batcam.GetComponent<ScreenProbe>().SeenLights);
+                RaceScene.SonarSlider(bat), bat.Weapon.WeaponAtReady, bat.Batcam.GetComponent<ScreenProbe>().SeenLights,
+                rect.x, rect.y, rect.width, rect.height);
         }
     }
 }

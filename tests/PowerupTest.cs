@@ -52,12 +52,13 @@ public class PowerupTest
     {
         var scene = Race(1, PowerupType.Instaboost);
         var bat = scene.Manager.RacingBats[0];
+        var powerup = scene.Spawner.GetComponentsInChildren<Powerup>()[0];
         Assert.Contains("plays Boost", FlyTo(bat, RaceScene.PowerupZ));
 
         Assert.Equal(11, bat.moveSpeed);
         var particles = bat.GetComponentInChildren<ParticleAutoKill>();
         Assert.Equal("BoostParticles", particles.name);
-        Assert.False(scene.Spawner.GetComponentsInChildren<Powerup>().Any(p => p.transform.position.x < 0 && p.transform.position.y > 0));
+        Assert.False(powerup.gameObject.activeSelf);
         Play.Seconds(5.1f);
         Assert.Equal(8, bat.moveSpeed);
         Assert.False(particles.gameObject.activeSelf);
