@@ -7,15 +7,6 @@ using Xunit;
 /// <summary>Split screen, countdown, flight, sonar, light filter and placement.</summary>
 public class FlightTest
 {
-    /// <summary>The bats of a race past its countdown, with no powerups in the way.</summary>
-    static System.Collections.Generic.List<BatFlightControl> Flying(int players)
-    {
-        var scene = RaceScene.Build(players);
-        scene.Spawner.enabled = false;
-        Play.Seconds(6);
-        return scene.Manager.RacingBats;
-    }
-
     [Theory]
     [InlineData(1, new[] { 0f, 0, 1, 1 })]
     [InlineData(2, new[] { 0f, 0, .5f, 1, .5f, 0, .5f, 1 })]
@@ -75,7 +66,7 @@ public class FlightTest
     [Fact]
     public void BrakeSlowsTheBatAndReleasingBringsItBackToEight()
     {
-        var bat = Flying(1)[0];
+        var bat = Play.Race(1).Manager.RacingBats[0];
         Input.Set("Brake0", 1);
         Play.Seconds(2);
         Assert.Equal(4, bat.moveSpeed, 0.1);
@@ -90,7 +81,7 @@ public class FlightTest
     [Fact]
     public void StickTurnsAndBanksTheBatAndTurningPastNinetyDegreesWarnsOfTheWrongWay()
     {
-        var bat = Flying(1)[0];
+        var bat = Play.Race(1).Manager.RacingBats[0];
         Input.Set("Horizontal0", 1);
         Play.Seconds(1);
         var euler = bat.transform.rotation.eulerAngles;
@@ -113,7 +104,7 @@ public class FlightTest
     [Fact]
     public void StickPitchesTheBatWithinFiftyDegreesAndLevelsItWhenReleased()
     {
-        var bat = Flying(1)[0];
+        var bat = Play.Race(1).Manager.RacingBats[0];
         Input.Set("Vertical0", 1);
         Play.Seconds(2);
         Assert.InRange(bat.transform.rotation.eulerAngles.x, 308, 312);
@@ -129,9 +120,7 @@ public class SonarTest
     [Fact]
     public void SonarScansLightsThePlayersCaveForThreeSecondsAndCoolsDown()
     {
-        var scene = RaceScene.Build(1);
-        scene.Spawner.enabled = false;
-        Play.Seconds(6);
+        var scene = Play.Race(1);
         var bat = scene.Manager.RacingBats[0];
         var scanner = bat.Batcam.GetComponent<ScannerEffect>();
         Input.Set("Sonar0", 1);
@@ -182,9 +171,7 @@ public class SonarTest
     [Fact]
     public void PlacesCountFinishedBatsFirstThenTheOthersByDistance()
     {
-        var scene = RaceScene.Build(3);
-        scene.Spawner.enabled = false;
-        Play.Seconds(6);
+        var scene = Play.Race(3);
         var bats = scene.Manager.RacingBats;
         Input.Set("Brake1", 1);
         Input.Set("Brake2", 1);

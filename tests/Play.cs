@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Race;
 using UnityEngine;
 using Xunit;
 
@@ -8,6 +9,15 @@ using Xunit;
 /// <summary>Steps the engine loop as the start does.</summary>
 static class Play
 {
+    /// <summary>A race past its countdown, with no powerups in the way.</summary>
+    public static RaceScene Race(int players)
+    {
+        var scene = RaceScene.Build(players);
+        scene.Spawner.enabled = false;
+        Seconds(6);
+        return scene;
+    }
+
     public static void Seconds(float seconds)
     {
         for (int i = 0; i < Math.Round(seconds / EngineLoop.FixedStep); i++) EngineLoop.Step();

@@ -169,10 +169,8 @@ public class PowerupTest
     [Fact]
     public void CrashedBatFallsGreyAndRespawnsTenUnitsBack()
     {
-        var scene = RaceScene.Build(1);
-        scene.Spawner.enabled = false;
+        var scene = Play.Race(1);
         scene.Obstacle.transform.position = new Vector3(-RaceScene.LaneX, RaceScene.LaneY, 20);
-        Play.Seconds(6);
         var bat = scene.Manager.RacingBats[0];
         Assert.Contains("plays Hit Obstacle", FlyTo(bat, 18.5f));
 
