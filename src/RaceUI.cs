@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace UI
 {
     /// <summary>
-    /// The end screen: a panel that lists the players by place.
+    /// The end screen: a panel that lists the players in the order they finished.
     /// </summary>
     public class RaceUI : MonoBehaviour
     {
@@ -16,7 +16,9 @@ namespace UI
 
         public void ShowResultPanel(List<PlayerData> players)
         {
-            ResultText.text = string.Join("\n", players.OrderBy(x => x.CurrentPlace).Select(x => x.CurrentPlace + ". Player " + x.Id));
+            // PlayerPlace: key is the 0-based finish order, value the 0-based player index.
+            ResultText.text = string.Join("\n", RaceManager.Instance.PlayerPlace.OrderBy(x => x.Key)
+                .Select(x => (x.Key + 1) + ". Player " + players.Find(p => p.Id == x.Value + 1).Id));
             ResultPanel.SetActive(true);
         }
     }

@@ -1,3 +1,4 @@
+using Data;
 using Race;
 using UnityEngine;
 using Xunit;
@@ -7,7 +8,15 @@ public class RaceTest
     [Fact]
     public void TwoBatsRaceToTheFinishAndTheWinnerTakesThePodium()
     {
-        var scene = RaceScene.Build(2);
+        // Player 2 starts behind and overtakes in the last second, after the last placement.
+        var scene = Play.Race(2);
+        Input.Set("Brake1", 1);
+        Play.Seconds(.2f);
+        Input.Set("Brake1", 0);
+        Play.Seconds(17.52f);
+        Input.Set("Brake0", 1);
+        Play.Seconds(.5f);
+        Input.Set("Brake0", 0);
         var printed = Play.Printed(() =>
         {
             for (int i = 0; i < 6000 && !scene.RaceUI.ResultPanel.activeSelf; i++) EngineLoop.Step();
@@ -15,6 +24,8 @@ public class RaceTest
 
         var finished = scene.Manager.FinishedBats;
         Assert.Equal(2, finished.Count);
+        Assert.Equal(2, finished[0].playerNum);
+        Assert.Equal(1, PersistentDictionary.Instance.LifePlayerData[0].CurrentPlace);
         Assert.All(finished, b => Assert.Equal(Color.black, b.ScreenFader.GetComponent<UnityEngine.UI.Image>().color));
         Assert.Contains("[Music] plays Win (loop)", printed);
         Assert.True(scene.Podium.gameObject.activeSelf);
@@ -22,6 +33,6 @@ public class RaceTest
         Assert.Equal(scene.Podium.WinnerSpot.position.z, finished[0].transform.position.z);
         Assert.True(finished[0].GetComponent<Animator>().GetBool("DABZ"));
         Assert.False(scene.Manager.Arena.activeSelf);
-        Assert.Equal("1. Player " + finished[0].playerNum + "\n2. Player " + finished[1].playerNum, scene.RaceUI.ResultText.text);
+        Assert.Equal("1. Player 2\n2. Player 1", scene.RaceUI.ResultText.text);
     }
 }
