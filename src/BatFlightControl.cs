@@ -85,13 +85,11 @@ public class BatFlightControl : MonoBehaviour {
         }
 
         // While dead, only the camera follows the falling bat; respawn happens once the timer
-        // drops below zero.
+        // runs out.
         if (respawnDelay > 0) {
             respawnDelay -= Time.deltaTime;
             Batcam.transform.LookAt(transform);
-            // A timer ending exactly on zero never respawns, because the outer check needs a value
-            // above zero.
-            if (respawnDelay < 0) {
+            if (respawnDelay <= 0) {
                 Respawn();
             }
             else {
@@ -266,6 +264,7 @@ public class BatFlightControl : MonoBehaviour {
         if(BatState != FlightControlState.Dead) {
             SoundManager.PlaySoundEffectOneShot("Hit Obstacle");
             stunDuration = 0;
+            animator.SetBool("Confused", false);
             moveSpeed = 8;
             acceleration = 4;
             minimumSpeed = 3;
@@ -298,6 +297,7 @@ public class BatFlightControl : MonoBehaviour {
         transform.position = lastPosition + Vector3.forward * -10;
         Batcam.GetComponent<UnityStandardAssets.Cameras.AutoCam>().enabled = true;
         Batcam.GetComponent<Grayscale>().enabled = false;
+        isWrongWay = false;
         BatUI.HideMessage();
         BatUI.HideWasted();
         // The camera snaps to the child named "CameraTarget", which must exist.

@@ -35,6 +35,11 @@ public class PowerupSpawner : MonoBehaviour {
                 spawnDelays[i].powerup = pu;
             }
 
+            // A collected powerup is hidden, so its spot waits out the delay again.
+            if (spawnDelays[i].time <= 0 && !spawnDelays[i].powerup.gameObject.activeSelf) {
+                spawnDelays[i].time = .5f;
+            }
+
             if (spawnDelays[i].time > 0) {
                 spawnDelays[i].time -= Time.deltaTime;
                 // When the delay runs out, the hidden powerup is shown again with a freshly rolled

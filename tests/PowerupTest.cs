@@ -62,6 +62,7 @@ public class PowerupTest
         Play.Seconds(5.1f);
         Assert.Equal(8, bat.moveSpeed);
         Assert.False(particles.gameObject.activeSelf);
+        Assert.True(powerup.gameObject.activeSelf);
     }
 
     [Fact]
