@@ -187,8 +187,8 @@ public class BatFlightControl : MonoBehaviour {
 
 
         if (rotAmount > deadZone || rotAmount < -deadZone) {
-            // Turns at 50 degrees a second at full stick, using maxXRotation as the turn rate.
-            transform.Rotate(new Vector3(0, rotAmount * Time.deltaTime * maxXRotation));
+            // Turns at 50 degrees a second at full stick.
+            transform.Rotate(new Vector3(0, rotAmount * Time.deltaTime * horizontalSensitivity));
             // The bank follows the turn up to about 15 degrees, and anything past 30 is snapped
             // back.
             if (rotAmount > deadZone && currentZRotation > -15) {
