@@ -36,8 +36,8 @@ public class BatFlightControl : MonoBehaviour {
     float boostTime;
 
     public BatRaceUI BatUI;
-    public float moveSpeed = 8;
-    float maxSpeed = 8;
+    public float moveSpeed = GameGlobal.Gameplay.normalSpeed;
+    float maxSpeed = GameGlobal.Gameplay.normalSpeed;
     float respawnDelay;
 
     public GameObject Batcam;
@@ -73,7 +73,7 @@ public class BatFlightControl : MonoBehaviour {
         GameObject boostPar = PoolingSystem.Instance.InstantiateAPS("BoostParticles", transform.position, Quaternion.Euler(transform.rotation.eulerAngles + new Vector3(180, 0, 0)), gameObject);
         boostPar.GetComponent<ParticleAutoKill>().StartTimer(maxBoostTime);
         // Raising minimumSpeed to 9 means braking cannot slow the boosted bat below 9.
-        moveSpeed = 11;
+        moveSpeed = GameGlobal.Gameplay.boostedSpeed;
         acceleration = 5;
         minimumSpeed = 9;
         boostTime = maxBoostTime;
@@ -131,7 +131,7 @@ public class BatFlightControl : MonoBehaviour {
         // Once the boost ends, normal values come back: speed 8, acceleration 4, minimum 3.
         if (boostTime < 0) {
             animator.SetFloat("MoveSpeed", moveSpeed);
-            moveSpeed = 8;
+            moveSpeed = GameGlobal.Gameplay.normalSpeed;
             acceleration = 4;
             minimumSpeed = 3;
             boostTime = 0;
@@ -146,7 +146,7 @@ public class BatFlightControl : MonoBehaviour {
         if (Input.GetButtonDown("Sonar" + (playerNum - 1)) && sonarCooldown <= 0) {
             Batcam.GetComponent<ScannerEffect>().StartScan(false);
             BatUI.StartSonarCooldown();
-            sonarCooldown = 3;
+            sonarCooldown = GameGlobal.Gameplay.sonarCooldown;
         }
 
         if (Input.GetButtonDown("Weapon" + (playerNum - 1)) && Weapon.WeaponAtReady != PowerupType.None) {
@@ -265,7 +265,7 @@ public class BatFlightControl : MonoBehaviour {
             SoundManager.PlaySoundEffectOneShot("Hit Obstacle");
             stunDuration = 0;
             animator.SetBool("Confused", false);
-            moveSpeed = 8;
+            moveSpeed = GameGlobal.Gameplay.normalSpeed;
             acceleration = 4;
             minimumSpeed = 3;
             boostTime = 0;

@@ -21,8 +21,8 @@ public class ScannerEffect : MonoBehaviour
 
     void Start ()
     {
-        MaxScanDistance = 90f;
-        Speed = 100;
+        MaxScanDistance = GameGlobal.Gameplay.SonarRange;
+        Speed = GameGlobal.Gameplay.SonarSpeed;
         sonarCooldown = 0;
         // Sonar input axes are 0-based, so player 1 reads "Sonar0".
         Button = "Sonar" + (Bat.GetComponent<BatFlightControl>().playerNum - 1);
@@ -70,7 +70,7 @@ public class ScannerEffect : MonoBehaviour
             ScannerOrigin.transform.position = Bat.transform.position;
 
             var tempSource = PoolingSystem.Instance.InstantiateAPS(LightSource);
-            tempSource.GetComponent<LightBehavior>().Animate(MaxScanDistance, 3);
+            tempSource.GetComponent<LightBehavior>().Animate(MaxScanDistance, GameGlobal.Gameplay.SonarLightTime);
             tempSource.transform.position = ScannerOrigin.transform.position;
         }
         else
@@ -78,7 +78,7 @@ public class ScannerEffect : MonoBehaviour
             // The infinite mode also spawns the LightSource prefab; the LightSourceInfinite name
             // is not used here.
             var tempSource = PoolingSystem.Instance.InstantiateAPS(LightSource);
-            tempSource.GetComponent<LightBehavior>().Infinite(MaxScanDistance, 6);
+            tempSource.GetComponent<LightBehavior>().Infinite(MaxScanDistance, GameGlobal.Gameplay.InfiniteSonarTime);
             tempSource.transform.SetParent(Bat, true);
             tempSource.transform.localPosition = new Vector3(0, 0, 0);
         }

@@ -60,7 +60,7 @@ namespace Assets.Scripts.UI
 
         public void StartSonarCooldown ()
         {
-            StartCoroutine(SonarCooldown(3f));
+            StartCoroutine(SonarCooldown(GameGlobal.Gameplay.sonarCooldown));
         }
 
         IEnumerator SonarCooldown(float cooldownTime)
