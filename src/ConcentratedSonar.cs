@@ -10,10 +10,8 @@ public class ConcentratedSonar : MonoBehaviour{
     float projectileSpeed;
     float lifetime;
 
-    public void Shot(Vector3 Direction) {
-        // Direction holds Euler angles, not a direction vector; the caller passes a rotation's
-        // eulerAngles.
-        transform.rotation = Quaternion.Euler(Direction);
+    public void Shot(Vector3 EulerAngles) {
+        transform.rotation = Quaternion.Euler(EulerAngles);
         projectileSpeed = 20;
         // At 20 units a second for 4 seconds, it reaches about 80 units.
         lifetime = 4;
