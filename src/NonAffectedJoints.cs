@@ -4,7 +4,7 @@ using UnityEngine;
 /// Serializable, so instances are saved and edited as inspector fields.
 /// </summary>
 [System.Serializable]
-public class NonAffectedJoints : object{
+public class NonAffectedJoints {
 	public Transform joint;
 	public float effect;
 }

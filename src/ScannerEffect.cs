@@ -54,9 +54,8 @@ public class ScannerEffect : MonoBehaviour
 
     public void StartScan(bool IsInfinite)
     {
-        var batName = string.Empty;
         // Picks one of four bat sound effects at random.
-        batName = "Bat " + (LegrandUtility.Random(0, 4) + 1);
+        var batName = "Bat " + (LegrandUtility.Random(0, 4) + 1);
 
         SoundManager.PlaySoundEffectOneShot(batName, false);
 

@@ -35,7 +35,7 @@ public class UnicornBehavior : MonoBehaviour
         // Trigger hits during a move are ignored, so a move always finishes before the next one.
         if (!_Moving)
         {
-            Vector3 target = new Vector3();
+            Vector3 target;
 
             if (_InOriginal)
             {
